@@ -40,10 +40,9 @@ namespace AnimationViewer
         private float _blendInSpeed = 8.0f;
         private float _blendOutSpeed = 8.0f;
         /// <summary>
-        /// Starts negative while the menu label shows this value; an unparsable entry resets it to
-        /// 1, not back to this start value.
+        /// Starts at 1, the value an unparsable entry resets it to.
         /// </summary>
-        private float _playbackRate = -8.0f;
+        private float _playbackRate = 1.0f;
         private int _duration = -1;
         #endregion
         public EntryPoint() {
@@ -258,8 +257,8 @@ namespace AnimationViewer
                 blendOutSpeedItem.Activated += (sender, item) => {
                     float parsed;
                     if (!float.TryParse(Game.GetUserInput(40), NumberStyles.Any, CultureInfo.InvariantCulture, out parsed)) {
-                        // Resets to 1, which differs from the initial 8 shown at start-up.
-                        _blendOutSpeed = 1.0f;
+                        // Resets to the initial 8 shown at start-up.
+                        _blendOutSpeed = 8.0f;
                         blendOutSpeedItem.SetRightLabel(_blendOutSpeed.ToString(CultureInfo.InvariantCulture));
                         return;
                     }

@@ -41,11 +41,20 @@ namespace AnimationViewer.Tests
             Script.RaiseKeyDown(key);
         }
 
-        /// <summary>Runs one frame with the controls pressed, and returns what it wrote.</summary>
-        public string Frame(params GTA.Control[] pressed) {
+        /// <summary>Runs one frame with nothing pressed, and returns what it wrote.</summary>
+        public string Frame() {
+            return Press();
+        }
+
+        /// <summary>Runs one frame for each control, pressed in that frame, and returns what they
+        /// wrote.</summary>
+        public string Press(params GTA.Control[] controls) {
             int before = _out.GetStringBuilder().Length;
-            foreach (GTA.Control control in pressed) Game.Press(control);
-            Script.RaiseTick();
+            if (controls.Length == 0) Script.RaiseTick();
+            foreach (GTA.Control control in controls) {
+                Game.Press(control);
+                Script.RaiseTick();
+            }
             return _out.ToString().Substring(before);
         }
 
