@@ -111,10 +111,8 @@ namespace NativeUI
             } else if (Game.IsControlJustPressed(0, GTA.Control.FrontendDown)) {
                 CurrentSelection = (CurrentSelection + 1) % count;
                 OnIndexChange?.Invoke(this, CurrentSelection);
-            } else if (item is UIMenuListItem list && list.Items.Count > 0 && Game.IsControlJustPressed(0, GTA.Control.FrontendLeft)) {
-                list.Step(list.Items.Count - 1);
-            } else if (item is UIMenuListItem right && right.Items.Count > 0 && Game.IsControlJustPressed(0, GTA.Control.FrontendRight)) {
-                right.Step(1);
+            } else if (item is UIMenuListItem list && list.Items.Count > 0 && (Game.IsControlJustPressed(0, GTA.Control.FrontendLeft) || Game.IsControlJustPressed(0, GTA.Control.FrontendRight))) {
+                list.Step(Game.IsControlJustPressed(0, GTA.Control.FrontendLeft) ? list.Items.Count - 1 : 1);
             } else if (Game.IsControlJustPressed(0, GTA.Control.FrontendAccept)) {
                 if (item is UIMenuCheckboxItem checkbox) {
                     checkbox.Toggle();
