@@ -43,19 +43,20 @@ namespace AnimationViewer.Tests
 
         /// <summary>Runs one frame with nothing pressed, and returns what it wrote.</summary>
         public string Frame() {
-            return Press();
+            int before = _out.GetStringBuilder().Length;
+            Script.RaiseTick();
+            return _out.ToString().Substring(before);
         }
 
         /// <summary>Runs one frame for each control, pressed in that frame, and returns what they
         /// wrote.</summary>
         public string Press(params GTA.Control[] controls) {
-            int before = _out.GetStringBuilder().Length;
-            if (controls.Length == 0) Script.RaiseTick();
+            string written = "";
             foreach (GTA.Control control in controls) {
                 Game.Press(control);
-                Script.RaiseTick();
+                written += Frame();
             }
-            return _out.ToString().Substring(before);
+            return written;
         }
 
         public void Dispose() {
