@@ -63,10 +63,11 @@ namespace AnimationViewer
 
         /// <summary>
         /// A file that exists but cannot be deserialized throws here, in the constructor; a missing
-        /// file is created with defaults.
+        /// file is created with defaults. The test takes the platform's separator: Mono maps a
+        /// backslash path when it opens a file, not when it tests for one.
         /// </summary>
         AnimViewerSettings LoadSettings() {
-            if (File.Exists("scripts\\AnimViewerSettings.xml")) {
+            if (File.Exists(Path.Combine("scripts", "AnimViewerSettings.xml"))) {
                 var xml = new XmlSerializer(typeof(AnimViewerSettings));
                 using(FileStream fs = File.OpenRead("scripts\\AnimViewerSettings.xml")) return (AnimViewerSettings) xml.Deserialize(fs);
             }
