@@ -2,6 +2,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using Xunit;
+using static GTA.Control;
 
 namespace AnimationViewer.Tests
 {
@@ -21,6 +22,24 @@ namespace AnimationViewer.Tests
                 string drawn = host.Frame();
                 Assert.Contains("=== Animation Viewer | MAIN MENU (width offset 200)", drawn);
                 Assert.Contains("> Browse Animations", drawn);
+            }
+        }
+
+        [Fact]
+        public void LaterStartTakesMainKeyWidthOffsetAndFavouritesFromTheSettingsFile() {
+            using (var host = new Host("mp_arresting idle")) {
+                File.WriteAllText("scripts/AnimViewerSettings.xml", "<AnimViewerSettings><MenuWidthOffset>50</MenuWidthOffset><MainKey>F11</MainKey>"
+                    + "<Favorites><string>random@arrests idle_2_hands_up</string></Favorites></AnimViewerSettings>");
+                host.Start();
+                host.Key(Keys.F12);
+                Assert.Equal("", host.Frame());
+
+                host.Key(Keys.F11);
+                Assert.Contains("=== Animation Viewer | MAIN MENU (width offset 50)", host.Frame());
+                Assert.Contains("=== Animation Viewer | CHOOSE BROWSER (width offset 50)", host.Press(FrontendAccept));
+                string drawn = host.Press(FrontendDown, FrontendDown, FrontendAccept);
+                Assert.Contains("=== Animation Viewer | FAVORITES (width offset 50)", drawn);
+                Assert.Contains("> random@arrests  idle_2_hands_up", drawn);
             }
         }
     }
