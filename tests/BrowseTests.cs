@@ -1,7 +1,4 @@
-using System.IO;
 using System.Linq;
-using System.Windows.Forms;
-using System.Xml.Serialization;
 using Xunit;
 using static GTA.Control;
 
@@ -15,15 +12,9 @@ namespace AnimationViewer.Tests
         /// <summary>Opens the main menu and the browser chooser.</summary>
         private static Host OpenChooser(params string[] animations) {
             var host = new Host(animations);
-            host.Start();
-            host.Key(Keys.F12);
-            host.Frame();
+            host.OpenMainMenu();
             host.Press(FrontendAccept);
             return host;
-        }
-
-        private static string[] StoredFavourites() {
-            using (var file = File.OpenRead("scripts/AnimViewerSettings.xml")) return ((AnimViewerSettings) new XmlSerializer(typeof(AnimViewerSettings)).Deserialize(file)).Favorites.ToArray();
         }
 
         [Fact]
@@ -105,7 +96,7 @@ namespace AnimationViewer.Tests
         public void EnterTogglesFavouritesThatTheFavouritesMenuPreviewsPlaysAndRemoves() {
             using (var host = OpenChooser(Animations)) {
                 host.Press(FrontendAccept, Enter, FrontendDown, Enter);
-                Assert.Equal(new[] { "mp_arresting idle", "random@arrests idle_2_hands_up" }, StoredFavourites());
+                Assert.Equal(new[] { "mp_arresting idle", "random@arrests idle_2_hands_up" }, Host.StoredSettings().Favorites);
                 Assert.Contains("* random@arrests  idle_2_hands_up", host.Frame());
 
                 string drawn = host.Press(FrontendCancel, FrontendDown, FrontendDown, FrontendAccept);
@@ -115,7 +106,7 @@ namespace AnimationViewer.Tests
                 Assert.Contains("TASK_PLAY_ANIM(PlayerPed, random@arrests, idle_2_hands_up,", host.Press(FrontendAccept));
 
                 host.Press(Enter);
-                Assert.Equal(new[] { "mp_arresting idle" }, StoredFavourites());
+                Assert.Equal(new[] { "mp_arresting idle" }, Host.StoredSettings().Favorites);
                 Assert.DoesNotContain("random@arrests", host.Frame());
             }
         }
@@ -124,12 +115,10 @@ namespace AnimationViewer.Tests
         public void FavouritesAreReadBackOnTheNextStartAndEnterOnAStarredEntryRemovesIt() {
             using (var host = OpenChooser(Animations)) {
                 host.Press(FrontendAccept, Enter);
-                host.Start();
-                host.Key(Keys.F12);
-                host.Frame();
+                host.OpenMainMenu();
                 Assert.Contains("* mp_arresting  idle", host.Press(FrontendAccept, FrontendAccept));
                 host.Press(Enter);
-                Assert.Empty(StoredFavourites());
+                Assert.Empty(Host.StoredSettings().Favorites);
             }
         }
     }

@@ -8,9 +8,7 @@ namespace AnimationViewer.Tests
         [Fact]
         public void PlayStartsWithTheStartValuesAndUnparsableEntriesReturnToThem() {
             using (var host = new Host("mp_arresting idle")) {
-                host.Start();
-                host.Key(System.Windows.Forms.Keys.F12);
-                host.Frame();
+                host.OpenMainMenu();
                 host.Type("extra@dict", "extra_name", "2", "3", "4", "5", "x", "x", "x", "x");
                 // Animation Dictionary, Animation Name: the name completes the animation and plays it.
                 string played = host.Press(FrontendDown, FrontendAccept, FrontendDown, FrontendAccept);

@@ -3,6 +3,7 @@ using GTA;
 using System;
 using System.IO;
 using System.Windows.Forms;
+using System.Xml.Serialization;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -28,8 +29,20 @@ namespace AnimationViewer.Tests
             Console.SetOut(_out);
         }
 
-        public EntryPoint Start() {
-            return Script = new EntryPoint();
+        public void Start() {
+            Script = new EntryPoint();
+        }
+
+        /// <summary>Starts the script and opens its main menu with F12.</summary>
+        public void OpenMainMenu() {
+            Start();
+            Key(Keys.F12);
+            Frame();
+        }
+
+        /// <summary>The settings file as the script last wrote it.</summary>
+        public static AnimViewerSettings StoredSettings() {
+            using (var file = File.OpenRead("scripts/AnimViewerSettings.xml")) return (AnimViewerSettings) new XmlSerializer(typeof(AnimViewerSettings)).Deserialize(file);
         }
 
         /// <summary>What the player types into the on-screen keyboard, one line per question.</summary>

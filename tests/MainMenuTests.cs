@@ -1,4 +1,3 @@
-using System.Windows.Forms;
 using Xunit;
 using static GTA.Control;
 
@@ -8,17 +7,10 @@ namespace AnimationViewer.Tests
     /// and the harmless mistakes the script checks for.</summary>
     public class MainMenuTests
     {
-        private static Host OpenMainMenu(params string[] animations) {
-            var host = new Host(animations);
-            host.Start();
-            host.Key(Keys.F12);
-            host.Frame();
-            return host;
-        }
-
         [Fact]
         public void TypedDictionaryAndNameRequestTheDictionaryThenPlay() {
-            using (var host = OpenMainMenu("mp_arresting idle")) {
+            using (var host = new Host("mp_arresting idle")) {
+                host.OpenMainMenu();
                 host.Type("manual@dict", "manual_name");
                 // The dictionary alone plays nothing; the name completes the animation.
                 Assert.DoesNotContain("TASK_PLAY_ANIM", host.Press(FrontendDown, FrontendAccept, FrontendDown));
@@ -32,7 +24,8 @@ namespace AnimationViewer.Tests
 
         [Fact]
         public void IndexSliderStepsAndTypedIndexPlayTheEntryAtTheIndex() {
-            using (var host = OpenMainMenu("mp_arresting idle", "random@arrests idle_2_hands_up", "move_m@drunk@verydrunk walk")) {
+            using (var host = new Host("mp_arresting idle", "random@arrests idle_2_hands_up", "move_m@drunk@verydrunk walk")) {
+                host.OpenMainMenu();
                 host.Press(FrontendDown, FrontendDown, FrontendDown);
                 Assert.Contains("TASK_PLAY_ANIM(PlayerPed, random@arrests, idle_2_hands_up,", host.Press(FrontendRight));
                 Assert.Contains("TASK_PLAY_ANIM(PlayerPed, mp_arresting, idle,", host.Press(FrontendLeft));
@@ -45,7 +38,8 @@ namespace AnimationViewer.Tests
 
         [Fact]
         public void CheckedFlagsSetTheirBitsInThePlayCall() {
-            using (var host = OpenMainMenu("mp_arresting idle")) {
+            using (var host = new Host("mp_arresting idle")) {
+                host.OpenMainMenu();
                 host.Type("0");
                 host.Press(FrontendDown, FrontendDown, FrontendDown, FrontendAccept);
                 // Animation Flags: check Loop (0x01) and UpperBodyOnly (0x10), then Play Animation.
@@ -59,7 +53,8 @@ namespace AnimationViewer.Tests
 
         [Fact]
         public void PlayReplaysTheCurrentAnimationAndStopClearsEveryTask() {
-            using (var host = OpenMainMenu("mp_arresting idle")) {
+            using (var host = new Host("mp_arresting idle")) {
+                host.OpenMainMenu();
                 host.Type("0");
                 host.Press(FrontendDown, FrontendDown, FrontendDown, FrontendAccept);
                 Assert.Contains("TASK_PLAY_ANIM(PlayerPed, mp_arresting, idle,", host.Press(FrontendDown, FrontendDown, FrontendDown, FrontendAccept));
@@ -69,7 +64,8 @@ namespace AnimationViewer.Tests
 
         [Fact]
         public void HarmlessMistakesChangeNothing() {
-            using (var host = OpenMainMenu("mp_arresting idle", "random@arrests idle_2_hands_up")) {
+            using (var host = new Host("mp_arresting idle", "random@arrests idle_2_hands_up")) {
+                host.OpenMainMenu();
                 // A blank dictionary, then a blank name, clears the field: Play Animation plays nothing.
                 host.Type("mp_arresting", "idle", " ", "mp_arresting", " ");
                 host.Press(FrontendDown, FrontendAccept, FrontendDown, FrontendAccept, FrontendUp, FrontendAccept);

@@ -1,6 +1,5 @@
 using System.IO;
 using System.Windows.Forms;
-using System.Xml.Serialization;
 using Xunit;
 using static GTA.Control;
 
@@ -12,8 +11,7 @@ namespace AnimationViewer.Tests
         public void FirstStartWritesDefaultSettingsAndF12DrawsTheMainMenu() {
             using (var host = new Host("mp_arresting idle")) {
                 host.Start();
-                AnimViewerSettings settings;
-                using (var file = File.OpenRead("scripts/AnimViewerSettings.xml")) settings = (AnimViewerSettings) new XmlSerializer(typeof(AnimViewerSettings)).Deserialize(file);
+                AnimViewerSettings settings = Host.StoredSettings();
                 Assert.Equal(200, settings.MenuWidthOffset);
                 Assert.Equal(Keys.F12, settings.MainKey);
                 Assert.Empty(settings.Favorites);
