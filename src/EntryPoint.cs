@@ -383,10 +383,10 @@ namespace AnimationViewer
 
         void RebuildFavMenu() {
             _favMenu.Clear();
-            foreach(string act in _settings.Favorites) {
+            foreach(string favorite in _settings.Favorites) {
                 // Assumes the "dict name" form; a stored entry without a space throws on index 1
                 // and stops the rebuild.
-                Tuple<string, string> tuple = new Tuple < string, string > (act.Split() [0], act.Split() [1]);
+                Tuple<string, string> tuple = new Tuple < string, string > (favorite.Split() [0], favorite.Split() [1]);
                 UIMenuItem item = new UIMenuItem(tuple.Item1);
                 item.SetRightLabel(tuple.Item2);
                 item.Activated += (sender, it) => {
@@ -430,11 +430,11 @@ namespace AnimationViewer
         /// against one field at a time, so the terms joined by "and" must all be found in the same
         /// field, either the dictionary or the name.
         /// </summary>
-        bool ApplySearchQuery(string searchQuery, string modelName) {
+        bool ApplySearchQuery(string searchQuery, string field) {
             string queryRaw = searchQuery.ToLower();
-            if (queryRaw.Contains(" or ")) return Regex.Split(queryRaw, @"\s+or\s+").Aggregate(false, (current, query) => current || ApplySearchQuery(query, modelName));
-            if (queryRaw.Contains(" and ")) return Regex.Split(queryRaw, @"\s+and\s+").Aggregate(true, (current, query) => current && ApplySearchQuery(query, modelName));
-            return modelName.ToLower().Contains(queryRaw);
+            if (queryRaw.Contains(" or ")) return Regex.Split(queryRaw, @"\s+or\s+").Aggregate(false, (current, query) => current || ApplySearchQuery(query, field));
+            if (queryRaw.Contains(" and ")) return Regex.Split(queryRaw, @"\s+and\s+").Aggregate(true, (current, query) => current && ApplySearchQuery(query, field));
+            return field.ToLower().Contains(queryRaw);
         }
         void OnAnimationChange(string animDict, string animName) {
             if (string.IsNullOrWhiteSpace(animDict) || string.IsNullOrWhiteSpace(animName)) return;
@@ -481,9 +481,9 @@ namespace AnimationViewer
                 else if (_searchMenu.Visible) adjustingMenu = _searchMenu;
                 else if (_favMenu.Visible && _favMenu.MenuItems.Count > 0) {
                     UIMenuItem favItem = _favMenu.MenuItems[_favMenu.CurrentSelection];
-                    string search = favItem.Text + " " + favItem.RightLabel;
-                    if (_settings.Favorites.Contains(search)) {
-                        _settings.Favorites.Remove(search);
+                    string favorite = favItem.Text + " " + favItem.RightLabel;
+                    if (_settings.Favorites.Contains(favorite)) {
+                        _settings.Favorites.Remove(favorite);
                         favItem.SetLeftBadge(UIMenuItem.BadgeStyle.None);
                     }
                     // The favourites menu is rebuilt after the removal so the removed entry leaves
@@ -494,12 +494,12 @@ namespace AnimationViewer
 
                 if (adjustingMenu != null && adjustingMenu.MenuItems.Count > 0) {
                     UIMenuItem item = adjustingMenu.MenuItems[adjustingMenu.CurrentSelection];
-                    string search = item.Text + " " + item.RightLabel;
-                    if (_settings.Favorites.Contains(search)) {
-                        _settings.Favorites.Remove(search);
+                    string favorite = item.Text + " " + item.RightLabel;
+                    if (_settings.Favorites.Contains(favorite)) {
+                        _settings.Favorites.Remove(favorite);
                         item.SetLeftBadge(UIMenuItem.BadgeStyle.None);
                     } else {
-                        _settings.Favorites.Add(search);
+                        _settings.Favorites.Add(favorite);
                         item.SetLeftBadge(UIMenuItem.BadgeStyle.Star);
                     }
                     RebuildFavMenu();
