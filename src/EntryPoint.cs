@@ -216,7 +216,7 @@ namespace AnimationViewer
             _menuPool.Add(MainMenu);
 
             // Animation Flags
-            foreach(AnimationFlag eValue in Enum.GetValues(typeof(AnimationFlag)).Cast < AnimationFlag > ()) {
+            foreach(AnimationFlag eValue in Enum.GetValues(typeof(AnimationFlag))) {
                 UIMenuCheckboxItem cbxItem = new UIMenuCheckboxItem(eValue.ToString(), false);
                 cbxItem.CheckboxEvent += (sender, @checked) => {
                     if (@checked) {
